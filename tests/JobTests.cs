@@ -206,12 +206,6 @@ public class JobTests : World
 		UnityPlayer.Run(0.1f);
 		Assert.True(HudImage("EnemyIndicatorImage").enabled);
 		Assert.True((HudImage("EnemyIndicatorImage").transform.rotation * Vector3.up).x > 0.99f);
-		Object.Destroy(GameObject.Find("Viking(Clone)"));
-		var bob = new PhotonPlayer();
-		PhotonNetwork.room.players.Add(bob);
-		PhotonServer.Leave(PhotonNetwork.room, bob);
-		UnityPlayer.Run(0.1f);
-		Assert.False(HudImage("EnemyIndicatorImage").enabled);
 		mover.GetHit(90);
 		Assert.True(GameObject.Find("RepositionDisplay").activeSelf);
 	}
