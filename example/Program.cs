@@ -13,9 +13,8 @@ static class Program
 	static void Main(string[] args)
 	{
 		Scenes.Register();
-		SceneManager.LoadScene("MainMenu");
-		UnityPlayer.Frame();
 		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("Scene loaded: " + scene.name);
+		SceneManager.LoadScene("MainMenu");
 		UnityPlayer.Run(0.1f);
 
 		var nameField = Object.FindObjectOfType<InputField>();
@@ -37,7 +36,10 @@ static class Program
 		Console.WriteLine("Spawned " + player.name + " at " + player.transform.position + ", the AI enemy at " + enemy.transform.position);
 		bool dead = false;
 		mover.PlayerHit += (health, flash) => Console.WriteLine(flash ? "Player hit, health " + health : "Player respawned at " + player.transform.position + ", health " + health);
-		mover.PlayerDeath += time => dead = true;
+		mover.PlayerDeath += time => {
+			dead = true;
+			Console.WriteLine("Player died");
+		};
 
 		Watch("Fight the AI enemy until it dies", () => Steer(player.transform, enemy.transform.position, true), () => enemy.healthSlider.value == 0, enemy);
 		Watch("Let the AI enemy hit back until the player dies", () => Steer(player.transform, enemy.transform.position, false), () => dead, enemy);
@@ -55,7 +57,7 @@ static class Program
 		UnityPlayer.Run(60, () => {
 			input();
 			if (enemy.healthSlider.value != enemyHealth)
-				Console.WriteLine("AI enemy " + (enemy.healthSlider.value > enemyHealth ? "respawned at " + enemy.transform.position + ", health " : "hit, health ") + (enemyHealth = enemy.healthSlider.value));
+				Console.WriteLine("AI enemy " + (enemy.healthSlider.value > enemyHealth ? "respawned at " + enemy.transform.position + ", health " : "hit, health ") + (enemyHealth = enemy.healthSlider.value) + (enemyHealth == 0 ? ": it died" : ""));
 			GameObject display = GameObject.Find("RepositionDisplay");
 			if (display != null && display.GetComponent<Text>().text != countdown)
 				Console.WriteLine(countdown = display.GetComponent<Text>().text);

@@ -97,7 +97,6 @@ namespace UnityEngine
 		internal bool awoken, asset, kept;
 		internal List<Component> components = new List<Component>();
 		public Transform transform { get; }
-		public GameObject gameObject => this;
 
 		public GameObject(string name = "GameObject")
 		{
@@ -148,7 +147,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
-		public string tag => gameObject.tag;
 		public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
 		public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() where T : class => gameObject.GetComponentsInChildren<T>();
