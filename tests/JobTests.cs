@@ -18,7 +18,7 @@ public class JobTests : World
 		Assert.Equal("Alice", GameOptions.PlayerName);
 		Assert.Equal("Alice", PhotonNetwork.player.NickName);
 		string saved = PlayerPrefs.path;
-		new JobTests();
+		new JobTests(); // a restart, with the prefs kept
 		PlayerPrefs.path = saved;
 		Load("MainMenu");
 		Assert.Equal("Alice", Object.FindObjectOfType<InputField>().text);
