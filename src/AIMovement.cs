@@ -130,6 +130,8 @@ public class AIMovement : Photon.MonoBehaviour
 			else
 			{
 				tpsAnimator.SetFloat("Speed", 1);
+				playerSpotted = false;
+				playerInAttackRange = false;
 			}
 		}
 		else
@@ -149,8 +151,8 @@ public class AIMovement : Photon.MonoBehaviour
 		ray.origin = eyesTransform.position + normalized;
 		ray.direction = dir;
 
-		RaycastHit[] hits = Physics.RaycastAll(ray, sensorDistance);
-		if(hits[hits.Length-1].collider.gameObject.layer == playerLayer)
+		RaycastHit hit;
+		if(Physics.Raycast(ray, out hit, sensorDistance) && hit.collider.gameObject.layer == playerLayer)
 		{
 			return true;
 		}

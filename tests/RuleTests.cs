@@ -54,6 +54,9 @@ public class RuleTests : World
 		Assert.True(ai.transform.forward.z < 0.1f);
 		Place(1, 0, 1, 5, 0.1f);
 		Assert.Equal(2, legs.GetFloat("Speed"));
+		Place(1, 0, 1, 40, 0.1f);
+		Assert.Equal(1, ai.GetComponent<Rigidbody>().velocity.magnitude, 1);
+		Assert.DoesNotContain("Error", Printed(() => Place(1, 0, 2.5f, 1.2f, 0.1f)));
 		player.GetComponent<PlayerNetworkMover>().GetHit(100);
 		UnityPlayer.Run(0.1f);
 		Assert.True(ai.transform.forward.z < -0.99f);
