@@ -135,7 +135,7 @@ public static class Scenes
 		movement.strafeSpeed = 3;
 		movement.horizontalRotationSpeed = 180;
 		movement.verticalRotationSpeed = 90;
-		movement.jumpForceMagnitude = 400;
+		movement.jumpForceMagnitude = 5;
 		movement.groundLayerName = "Terrain";
 		var ui = go.AddComponent<InGameUIManager>();
 		ui.enabled = false;

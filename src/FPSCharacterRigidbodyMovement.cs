@@ -39,17 +39,17 @@ public class FPSCharacterRigidbodyMovement : MonoBehaviour {
 		transform.Rotate(Vector3.up, horizontalRotationSpeed * Time.deltaTime * inputManager.rotationHorizontal);
 		cameraContainer.Rotate(-Vector3.right, verticalRotationSpeed * Time.deltaTime * inputManager.rotationVertical);
 		actualMovementSpeed = inputManager.movementVertical == 0 ? 0 : inputManager.movementVertical > 0 ? movementSpeedForward : movementSpeedBackward;
-		rigidBody.velocity = transform.forward * actualMovementSpeed * inputManager.movementVertical + transform.right * strafeSpeed * inputManager.movementHorizontal;
+		rigidBody.velocity = transform.forward * actualMovementSpeed * inputManager.movementVertical + transform.right * strafeSpeed * inputManager.movementHorizontal + Vector3.up * rigidBody.velocity.y;
 
 		if(! IsGrounded())
 		{
-			rigidBody.velocity += Physics.gravity;
+			rigidBody.velocity += Physics.gravity * Time.deltaTime;
 		}
 		else
 		{
 			if(inputManager.jump)
 			{
-				rigidBody.AddForce(Vector3.up * jumpForceMagnitude, ForceMode.Force);
+				rigidBody.AddForce(Vector3.up * jumpForceMagnitude, ForceMode.Impulse);
 			}
 		}
 

@@ -148,9 +148,8 @@ public class JobTests : World
 		Assert.True(player.forward.x > 0.9f);
 		Assert.True(player.GetComponent<PlayerNetworkMover>().playerCamera.transform.forward.y > 0.5f);
 		Press("Jump", 1);
-		UnityPlayer.Frame();
-		UnityPlayer.Frame();
-		Assert.True(player.position.y > start.y + 0.05f);
+		UnityPlayer.Run(0.3f);
+		Assert.True(player.position.y > start.y + 0.5f);
 		player.position += Vector3.up * 3;
 		float high = player.position.y;
 		UnityPlayer.Run(0.1f);

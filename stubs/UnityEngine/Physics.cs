@@ -12,13 +12,14 @@ namespace UnityEngine
 		public bool useGravity = true;
 		public RigidbodyConstraints constraints;
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		// An impulse on a mass of 1: the velocity changes by the force.
+		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			velocity += force * UnityPlayer.frameLength;
+			velocity += force;
 		}
 	}
 
-	public enum ForceMode { Force }
+	public enum ForceMode { Impulse }
 
 	[Flags]
 	public enum RigidbodyConstraints
@@ -70,9 +71,6 @@ namespace UnityEngine
 			hit = Cast(ray, radius, maxDistance, layerMask).FirstOrDefault();
 			return hit.collider != null;
 		}
-
-		// Unity promises no order; here the farthest comes first.
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => Cast(ray, 0, maxDistance, -1).Reverse().ToArray();
 
 		// The hits, nearest first; a collider that holds the ray's origin is not hit.
 		static IEnumerable<RaycastHit> Cast(Ray ray, float radius, float maxDistance, int layerMask)
