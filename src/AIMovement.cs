@@ -147,8 +147,8 @@ public class AIMovement : Photon.MonoBehaviour
 
 	private bool PlayerVisible()
 	{
-		Vector3 dir = playerTransform.position - eyesTransform.position; Vector3 normalized = dir.normalized;
-		ray.origin = eyesTransform.position + normalized;
+		Vector3 dir = playerTransform.position - eyesTransform.position;
+		ray.origin = eyesTransform.position + dir.normalized;
 		ray.direction = dir;
 
 		RaycastHit hit;

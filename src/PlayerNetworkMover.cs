@@ -206,8 +206,7 @@ public class PlayerNetworkMover : Photon.MonoBehaviour {
 	 */
 	public void SetWeapon(string weapon){
 		GameObject prefab = Resources.Load (weapon) as GameObject;
-		GameObject inst = null;
-		inst = Instantiate (prefab, Vector3.zero, Quaternion.identity);
+		GameObject inst = Instantiate (prefab, Vector3.zero, Quaternion.identity);
 		inst.transform.SetParent (tpsWeaponTransform, false);
 		SetLayerOfRenderer (inst, LayerMask.NameToLayer ("Default"));
 		inst = Instantiate (prefab, Vector3.zero, Quaternion.identity);

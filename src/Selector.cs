@@ -17,9 +17,9 @@ public class Selector : MonoBehaviour {
 		instances = new GameObject[prefabs.Length];
 		for (int i = 0; i < prefabs.Length; i++) {
 			if (instanceTransform != null) {
-				instances [i] = Instantiate (prefabs [i], instanceTransform.position, instanceTransform.rotation) as GameObject;
+				instances [i] = Instantiate (prefabs [i], instanceTransform.position, instanceTransform.rotation);
 			} else {
-				instances [i] = Instantiate (prefabs [i], Vector3.zero, Quaternion.identity) as GameObject;
+				instances [i] = Instantiate (prefabs [i], Vector3.zero, Quaternion.identity);
 				ActivateChild (instances [i]);
 			}
 			foreach (MonoBehaviour mb in instances [i].GetComponentsInChildren<MonoBehaviour> ())

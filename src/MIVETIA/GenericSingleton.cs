@@ -12,7 +12,7 @@ namespace MIVETIA
 			{
 				if(_instance == null)
 				{
-					_instance = FindObjectOfType<T>() as T;
+					_instance = FindObjectOfType<T>();
 					DontDestroyOnLoad(_instance.gameObject);
 					if(FindObjectsOfType(typeof(T)).Length > 1)
 					{
