@@ -221,9 +221,9 @@ public class AIMovement : Photon.MonoBehaviour
 		}
 	}
 
-	IEnumerator Reposition(float f)
+	IEnumerator Reposition(float delay)
 	{
-		yield return new WaitForSeconds(f);
+		yield return new WaitForSeconds(delay);
 		Vector3 pos = GameManager.Instance.FindPosition().position;
 		transform.position = pos;
 		health = maxHealth;

@@ -52,7 +52,7 @@ public class GameOptions : MonoBehaviour {
         SelectedVehicle = obj.name;
     }
 
-    public void SetVechilce(string str)
+    public void SetVehicle(string str)
     {
         
         if(str.Contains("("))
@@ -149,7 +149,7 @@ public class GameOptions : MonoBehaviour {
         characterSelector = FindObjectOfType<CharacterSelector>();
         if(characterSelector != null)
         {
-            characterSelector.mySelectionEvent.AddListener(SetVechilce);
+            characterSelector.mySelectionEvent.AddListener(SetVehicle);
         }
     }
 

@@ -129,23 +129,23 @@ public class InGameUIManager : Photon.MonoBehaviour {
 
 	private Transform GetClosest(){
 		try {
-			float i = 0f;
-			int n = 0;
+			float closestDistance = 0f;
+			int closestIndex = 0;
 			for (int j = 0; j < players.Count; j++) {
 				if (players [j] == null) {
 					players.Remove (players [j]);
-				} else if (i == 0f) {
-					i = Vector3.Distance (transform.position, players [j].position);
-					n = j;
+				} else if (closestDistance == 0f) {
+					closestDistance = Vector3.Distance (transform.position, players [j].position);
+					closestIndex = j;
 				} else {
 					float d = Vector3.Distance (transform.position, players [j].position);
-					if (d < i) {
-						i = d;
-						n = j;
+					if (d < closestDistance) {
+						closestDistance = d;
+						closestIndex = j;
 					}
 				}
 			}
-			return players [n];
+			return players [closestIndex];
 		} catch (System.Exception) {
 		}
 		return null;

@@ -135,8 +135,8 @@ public class PlayerNetworkMover : Photon.MonoBehaviour {
 	/*
 	 * Find a new random position and re-set the player
 	 */
-	private IEnumerator Reposition(float f){
-		yield return new WaitForSeconds (f);
+	private IEnumerator Reposition(float delay){
+		yield return new WaitForSeconds (delay);
 		Vector3 pos = GameManager.Instance.FindPosition().position;
 		transform.position = pos;
 		photonView.RPC ("ResetHealth", PhotonTargets.All);
